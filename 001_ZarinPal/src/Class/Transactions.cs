@@ -15,7 +15,7 @@ namespace ZarinPal.Class
         /// </summary>
         public async Task<Unverified> GetUnverified(DtoMerchant data, Mode mode)
         {
-            SendData<DtoMerchant, Unverified> sendData = new SendData<DtoMerchant, Unverified>(@"https://" + (mode == Mode.sandbox ? "sandbox.zarinpal.com" : "www.zarinpal.com") + @"/pg/rest/WebGate/PaymentVerification.json", data);
+            SendData<DtoMerchant, Unverified> sendData = new SendData<DtoMerchant, Unverified>(@"https://" + (mode == Mode.sandbox ? "sandbox.zarinpal.com" : "www.zarinpal.com") + @"/pg/rest/WebGate/UnverifiedTransactions.json", data);
 
             Unverified result = await sendData.Post();
 

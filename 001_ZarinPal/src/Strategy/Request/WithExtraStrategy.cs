@@ -8,8 +8,8 @@ using ZarinPal.Strategy.Interface;
 namespace ZarinPal.Strategy.Request
 {
     /// <summary>
-    /// Strategy for DtoRequestWithExtra. It posts to the same payment-request endpoint as
-    /// NormalRequest; only the body type differs.
+    /// Strategy for DtoRequestWithExtra. It posts to the payment-request-with-extra endpoint on
+    /// the sandbox host or the live host, depending on the mode.
     /// </summary>
     internal class WithExtraStrategy : IRequest
     {
@@ -25,7 +25,7 @@ namespace ZarinPal.Strategy.Request
         public async Task<Dto.Response.Payment.Request> Request()
         {
             // Any mode other than sandbox sends the call to the live host.
-            SendData<DtoRequestWithExtra, Dto.Response.Payment.Request> sendData = new SendData<DtoRequestWithExtra, Dto.Response.Payment.Request>(@"https://" + (_mode == Mode.sandbox ? "sandbox.zarinpal.com" : "www.zarinpal.com") + @"/pg/rest/WebGate/PaymentRequest.json", _data);
+            SendData<DtoRequestWithExtra, Dto.Response.Payment.Request> sendData = new SendData<DtoRequestWithExtra, Dto.Response.Payment.Request>(@"https://" + (_mode == Mode.sandbox ? "sandbox.zarinpal.com" : "www.zarinpal.com") + @"/pg/rest/WebGate/PaymentRequestWithExtra.json", _data);
 
             Dto.Response.Payment.Request result = await sendData.Post();
 

@@ -1,0 +1,7 @@
+namespace Dto.Other
+{
+    public class DtoMerchant
+    {
+        public string MerchantID { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace Dto.Response.Transactions
+{
+    public class Unverified
+    {
+        public int Status { get; set; }
+        public List<string> Authorities { get; set; }
+    }
+}
