@@ -12,6 +12,7 @@ public static class StubServer
         builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
         var app = builder.Build();
         PaymentGateway.Map(app);
+        LicenseServer.Map(app);
         return app;
     }
 }
