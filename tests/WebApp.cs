@@ -35,6 +35,11 @@ public class WebApp : WebApplicationFactory<Program>
     public static async Task<JsonElement> Json(HttpClient client, string url, params (string, string)[] fields) =>
         JsonDocument.Parse(await (await Post(client, url, fields)).Content.ReadAsStringAsync()).RootElement;
 
+    // The ids that a list page's row forms carry, in the order of its rows.
+    public static async Task<List<string>> Ids(HttpClient client, string url) =>
+        System.Text.RegularExpressions.Regex.Matches(await client.GetStringAsync(url), "name=\"id\" value=\"([^\"]+)\"")
+            .Select(m => m.Groups[1].Value).Distinct().ToList();
+
     protected override void Dispose(bool disposing)
     {
         base.Dispose(disposing);

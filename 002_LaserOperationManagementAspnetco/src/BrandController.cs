@@ -95,9 +95,9 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
             {
                 s.isShow = false;
                 db.SaveChanges();
-                return RedirectToAction("List", "Services");
+                return RedirectToAction("Index");
             }
-            return RedirectToAction("List", "Services");
+            return RedirectToAction("Index");
         }
 
         public async Task<IActionResult> EditBrand(Guid id)

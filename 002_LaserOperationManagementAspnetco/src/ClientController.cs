@@ -32,7 +32,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
         {
             if (!await _Admin_Acsess.IsAdminOkAsync())
             {
-                return Redirect("/Account/login");
+                return Redirect("/admin/login");
             }
 
 
@@ -69,7 +69,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
         {
             if (!await _Admin_Acsess.IsAdminOkAsync())
             {
-                return Redirect("/Account/login");
+                return Redirect("/admin/login");
             }
 
 
@@ -86,7 +86,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
             string status = "";
             if (!await _Admin_Acsess.IsAdminOkAsync())
             {
-                return Redirect("/Account/login");
+                return Redirect("/admin/login");
             }
 
             var ifHas = db.tbl_client.Where(x => x.isShow == true).FirstOrDefault(x => x.phoneNumber == model.phoneNumber);
@@ -136,7 +136,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
         {
             if (!await _Admin_Acsess.IsAdminOkAsync())
             {
-                return Redirect("/Account/login");
+                return Redirect("/admin/login");
             }
 
             var client = db.tbl_client.FirstOrDefault(x => x.Id == id);

@@ -28,7 +28,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
         {
             if (!await _Admin_Acsess.IsAdminOkAsync())
             {
-                return Redirect("/Account/login");
+                return Redirect("/admin/login");
             }
 
 
@@ -71,7 +71,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
         {
             if (!await _Admin_Acsess.IsAdminOkAsync())
             {
-                return Redirect("/Account/login");
+                return Redirect("/admin/login");
             }
 
             var s = db.tbl_Device.FirstOrDefault(x => x.Id == Servicesid);
