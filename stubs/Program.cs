@@ -13,6 +13,7 @@ public static class StubServer
         var app = builder.Build();
         PaymentGateway.Map(app);
         LicenseServer.Map(app);
+        SmsPanel.Map(app);
         return app;
     }
 }

@@ -8,12 +8,14 @@ namespace Tests;
 public class WebApp : WebApplicationFactory<Program>
 {
     private readonly string _db = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db");
+    // Started here, before this factory builds the app: a host built while it does would be taken for the app's.
+    private readonly string _stubs = StandIns.Url;
 
     protected override void ConfigureWebHost(IWebHostBuilder builder)
     {
         builder.UseSetting("ConnectionStrings:DefaultConnection", "Data Source=" + _db + ";Pooling=false");
-        builder.UseSetting("SmsPanelUrl", StandIns.Url + "/api/v1/sms/send/webservice/single");
-        builder.UseSetting("LicenseServerUrl", StandIns.Url + "/license/check");
+        builder.UseSetting("SmsPanelUrl", _stubs + "/api/v1/sms/send/webservice/single");
+        builder.UseSetting("LicenseServerUrl", _stubs + "/license/check");
     }
 
     public HttpClient Client() => CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });

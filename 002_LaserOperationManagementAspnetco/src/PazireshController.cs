@@ -15,9 +15,11 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
         private readonly Class.check_Admin_Acsess _Admin_Acsess;
         private readonly ApplicationDbContext db;
         private readonly Class.check_license _check_license;
+        private readonly IConfiguration _configuration;
 
-        public PazireshController(check_Admin_Acsess check_Admin, ApplicationDbContext _db, check_license check_license)
+        public PazireshController(check_Admin_Acsess check_Admin, ApplicationDbContext _db, check_license check_license, IConfiguration configuration)
         {
+            _configuration = configuration;
             _Admin_Acsess = check_Admin;
             this.db = _db;
             this._check_license = check_license;
@@ -240,7 +242,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
                     var recipients = new[] { phoneNumber };
 
                     var client = new HttpClient();
-                    var request = new HttpRequestMessage(HttpMethod.Post, "https://api2.ippanel.com/api/v1/sms/send/webservice/single");
+                    var request = new HttpRequestMessage(HttpMethod.Post, _configuration["SmsPanelUrl"]);
                     request.Headers.Add("accept", "application/json");
                     request.Headers.Add("apikey", GetSmsSetting.ApiKey);
 
@@ -569,7 +571,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
                     var recipients = new[] { Getclient.phoneNumber };
 
                     var client = new HttpClient();
-                    var request = new HttpRequestMessage(HttpMethod.Post, "https://api2.ippanel.com/api/v1/sms/send/webservice/single");
+                    var request = new HttpRequestMessage(HttpMethod.Post, _configuration["SmsPanelUrl"]);
                     request.Headers.Add("accept", "application/json");
                     request.Headers.Add("apikey", GetSmsSetting.ApiKey);
 
