@@ -21,11 +21,17 @@ public class ReceptionTests : IDisposable
         await Post(_client, "/Devices/Add_device", ("DeviceName", "Laptop"), ("IsActive", "true"));
         if (brand)
         {
-            await Post(_client, "/Brand/Add_Brand", ("deviceId_Fk", (await Ids(_client, "/Devices/List")).Single()), ("brandName", "Asus"), ("IsActive", "true"));
+            await AddBrand();
         }
     }
 
+    private async Task AddBrand() =>
+        await Post(_client, "/Brand/Add_Brand", ("deviceId_Fk", (await Ids(_client, "/Devices/List")).Single()), ("brandName", "Asus"), ("IsActive", "true"));
+
     private async Task<string> Page(string url) => WebUtility.HtmlDecode(await _client.GetStringAsync(url));
+
+    private async Task<string> PostPage(string url, params (string, string)[] fields) =>
+        WebUtility.HtmlDecode(await (await Post(_client, url, fields)).Content.ReadAsStringAsync());
 
     // Step 1 for the phone, then step 2's form: returns the Add_Step2 page.
     private async Task<string> StepOne(string phone)
@@ -34,9 +40,9 @@ public class ReceptionTests : IDisposable
         return await Page("/Paziresh/Add_Step2");
     }
 
-    private async Task<JsonElement> Add(string phone = "0935")
+    private async Task<JsonElement> Add()
     {
-        var page = await StepOne(phone);
+        var page = await StepOne("0935");
         string Hidden(string name) => System.Text.RegularExpressions.Regex.Match(page, $"name=\"{name}\" value=\"([^\"]*)\"").Groups[1].Value;
         var device = (await Ids(_client, "/Devices/List")).Single();
         var brandId = JsonDocument.Parse(await _client.GetStringAsync("/Paziresh/GetSubServices?mainServiceId=" + device)).RootElement[0].GetProperty("id").GetString();
@@ -57,11 +63,11 @@ public class ReceptionTests : IDisposable
     {
         await Ready(brand: false);
         Assert.False((await Json(_client, "/Paziresh/check")).GetProperty("success").GetBoolean());
-        await Post(_client, "/Brand/Add_Brand", ("deviceId_Fk", (await Ids(_client, "/Devices/List")).Single()), ("brandName", "Asus"), ("IsActive", "true"));
+        await AddBrand();
         Assert.True((await Json(_client, "/Paziresh/check")).GetProperty("success").GetBoolean());
         Assert.Contains("اولین مراجعه این مشتری است.", await StepOne("0935"));
         Assert.Contains("<td>0935</td>", await Page("/Client/List"));
-        await Add("0935");
+        await Add();
         Assert.Contains("این مشتری تاکنون 1 بار مراجعه کرده است", await StepOne("0935"));
         Assert.Single(await Ids(_client, "/Client/List"));
     }
@@ -109,15 +115,15 @@ public class ReceptionTests : IDisposable
         var p = Stored();
         var id = p.Id.ToString();
         await Post(_client, "/Paziresh/AddsetHazine", ("PazireshId_fk", id), ("Kol", "1300"));
-        Assert.Contains("مبلغ کل: 1300", WebUtility.HtmlDecode(await (await Post(_client, "/Paziresh/Details_paziresh", ("id", id))).Content.ReadAsStringAsync()));
+        Assert.Contains("مبلغ کل: 1300", await PostPage("/Paziresh/Details_paziresh", ("id", id)));
         Assert.Contains("X550", await Page("/Paziresh/EditPaziresh?Id=" + id));
         Assert.Equal("ویرایش ثبت شد.", (await Json(_client, "/Paziresh/EditPaziresh1", ("Id", id), ("dastgahId_fk", p.dastgahId_fk.ToString()), ("model", "X551"), ("vaziat", "نوبت بررسی"))).GetProperty("message").GetString());
         await SetApiKey();
         Assert.Contains("پیامک تغییر وضعیت برای مشتری ارسال گردید", (await Json(_client, "/Paziresh/EditPaziresh1", ("Id", id), ("dastgahId_fk", p.dastgahId_fk.ToString()), ("vaziat", "آماده تحویل"))).GetProperty("message").GetString());
-        var report = WebUtility.HtmlDecode(await (await Post(_client, "/Client/view_client_report", ("id", p.clientId_Fk.ToString()))).Content.ReadAsStringAsync());
+        var report = await PostPage("/Client/view_client_report", ("id", p.clientId_Fk.ToString()));
         Assert.Contains($"<td>{p.codeRahgiri}</td><td>آماده تحویل</td>", report);
         Assert.True((await Json(_client, "/Paziresh/RemovePaziresh", ("SubServicesid", id))).GetProperty("success").GetBoolean());
-        Assert.DoesNotContain(p.codeRahgiri, await (await Post(_client, "/Client/view_client_report", ("id", p.clientId_Fk.ToString()))).Content.ReadAsStringAsync());
+        Assert.DoesNotContain(p.codeRahgiri, await PostPage("/Client/view_client_report", ("id", p.clientId_Fk.ToString())));
         Assert.DoesNotContain("\"total\":1300", await _client.GetStringAsync("/admin/GetMonthlyData"));
     }
 

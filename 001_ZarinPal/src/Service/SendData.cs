@@ -13,6 +13,7 @@ namespace Service
     public class SendData<TInput, TOutput>
     {
         private static readonly HttpClient Client = new HttpClient();
+        // Field names as declared: PostAsJsonAsync alone would send them camel-cased.
         private static readonly JsonSerializerOptions Options = new JsonSerializerOptions();
         private readonly string _url;
         private readonly TInput _data;
