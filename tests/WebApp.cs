@@ -20,12 +20,14 @@ public class WebApp : WebApplicationFactory<Program>
 
     public HttpClient Client() => CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
 
+    public HttpResponseMessage Installation { get; private set; }
+
     // Opens /install, then confirms the admin account; the client keeps the login cookies.
     public async Task<HttpClient> Installed()
     {
         var client = Client();
         await client.GetAsync("/");
-        await Post(client, "/install/confirmAccount", ("firstName", "علی"), ("lastName", "رضایی"), ("userName1", "admin"),
+        Installation = await Post(client, "/install/confirmAccount", ("firstName", "علی"), ("lastName", "رضایی"), ("userName1", "admin"),
             ("pass", "secret"), ("noeMarkaz", "تعمیرگاه"), ("name", "لیزر"), ("markazPhone", "021"), ("address", "تهران"),
             ("namAvalinMoalem", "مریم"), ("namMashinMoredAlaghe", "پژو"));
         return client;

@@ -1,5 +1,6 @@
 using Laser_Operation_Management_Asp.net_core.Class;
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Identity;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using System.Data;
@@ -37,12 +38,14 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
 		[AllowAnonymous]
 		public async Task<IActionResult> Login(string userName, string pass)
 		{
-			var list = db.tbl_Users.FirstOrDefault(x => x.userName == userName.Trim() && x.pass == pass.Trim());
-			if (list != null)
+			var list = db.tbl_Users.FirstOrDefault(x => x.userName == userName.Trim());
+			if (list != null && new PasswordHasher<Models.User>().VerifyHashedPassword(list, list.pass, pass.Trim()) != PasswordVerificationResult.Failed)
 			{
 				var option = new CookieOptions();
 				option.Expires = DateTime.Now.AddDays(29d);
-				Response.Cookies.Append(key: "pass", pass, option);
+				option.HttpOnly = true;
+				option.Secure = Request.IsHttps;
+				Response.Cookies.Append(key: "pass", list.pass, option);
 				Response.Cookies.Append(key: "username", userName, option);
 				return Json(new { success = true, message = "وارد شدید" });
 			}
@@ -60,8 +63,12 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
             return View();
         }
 
-		public JsonResult GetMonthlyData()
+		public async Task<JsonResult> GetMonthlyData()
 		{
+			if (!(await _Admin_Acsess.IsAdminOkAsync()))
+			{
+				return Json(new { success = false, message = "دسترسی نامعتبر" });
+			}
 			var pc = new System.Globalization.PersianCalendar();
 
 			// Fetch raw data from the database
@@ -107,7 +114,10 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
             var model = db.tbl_Users.FirstOrDefault(x => x.namAvalinMoalem == moalem.Trim() && x.namMashinMoredAlaghe == mashin.Trim());
             if (model != null)
             {
-                return Json(new { success = true, message = "کلمه عبور شما : " + model.pass });
+                var newPass = System.Security.Cryptography.RandomNumberGenerator.GetString("abcdefghjkmnpqrstuvwxyz23456789", 10);
+                model.pass = new PasswordHasher<Models.User>().HashPassword(model, newPass);
+                db.SaveChanges();
+                return Json(new { success = true, message = "کلمه عبور جدید شما : " + newPass });
             }
             return Json(new { success = false, message = "پاسخ اشتباه است." });
         }
@@ -143,7 +153,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
             }
             else
             {
-                pass = model.pass;
+                pass = new PasswordHasher<Models.User>().HashPassword(acc, model.pass);
 			}
 
 			acc.firstName = model.firstName;

@@ -95,7 +95,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
                 var add = new client()
                 {
                     fullName = FullName,
-                    phoneNumber = PhoneNumber,
+                    phoneNumber = PhoneNumber.Trim(),
                 };
                 db.tbl_client.Add(add);
 
@@ -182,9 +182,10 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
             code = RandomNumberGenerator.GetInt32(10000, 99999).ToString();
 
             bool U = db.tbl_Paziresh.Any(x => x.codeRahgiri == code);
-            if (U)
+            while (U)
             {
                 code = RandomNumberGenerator.GetInt32(10000, 99999).ToString();
+                U = db.tbl_Paziresh.Any(x => x.codeRahgiri == code);
             }
 
             var add = new Paziresh()
@@ -241,8 +242,8 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
 
                     var recipients = new[] { phoneNumber };
 
-                    var client = new HttpClient();
-                    var request = new HttpRequestMessage(HttpMethod.Post, _configuration["SmsPanelUrl"]);
+                    using var client = new HttpClient();
+                    using var request = new HttpRequestMessage(HttpMethod.Post, _configuration["SmsPanelUrl"]);
                     request.Headers.Add("accept", "application/json");
                     request.Headers.Add("apikey", GetSmsSetting.ApiKey);
 
@@ -256,7 +257,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
                     var json = JsonSerializer.Serialize(payload);
                     request.Content = new StringContent(json, Encoding.UTF8, "application/json");
 
-                    var response = await client.SendAsync(request);
+                    using var response = await client.SendAsync(request);
 
                     if (response.IsSuccessStatusCode)
                     {
@@ -491,6 +492,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
 
 
 
+            var oldVaziat = qGetPaziresh.vaziat;
             qGetPaziresh.hazineTakhmini = model1.hazineTakhmini;
             qGetPaziresh.model = model1.model;
             qGetPaziresh.sharheMoshkel = model1.sharheMoshkel;
@@ -502,7 +504,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
             db.SaveChanges();
 
 
-            if (model1.vaziat == "نوبت بررسی")
+            if (model1.vaziat == "نوبت بررسی" || model1.vaziat == oldVaziat)
             {
                 return await Task.FromResult(Json(new { success = true, message = "ویرایش ثبت شد." }));
             }
@@ -570,8 +572,8 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
 
                     var recipients = new[] { Getclient.phoneNumber };
 
-                    var client = new HttpClient();
-                    var request = new HttpRequestMessage(HttpMethod.Post, _configuration["SmsPanelUrl"]);
+                    using var client = new HttpClient();
+                    using var request = new HttpRequestMessage(HttpMethod.Post, _configuration["SmsPanelUrl"]);
                     request.Headers.Add("accept", "application/json");
                     request.Headers.Add("apikey", GetSmsSetting.ApiKey);
 
@@ -585,7 +587,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
                     var json = JsonSerializer.Serialize(payload);
                     request.Content = new StringContent(json, Encoding.UTF8, "application/json");
 
-                    var response = await client.SendAsync(request);
+                    using var response = await client.SendAsync(request);
 
                     if (response.IsSuccessStatusCode)
                     {

@@ -15,6 +15,7 @@ using Microsoft.AspNetCore.Hosting;
 using Newtonsoft.Json;
 using System.IO.Compression;
 using Laser_Operation_Management_Asp.net_core.Class;
+using Microsoft.AspNetCore.Identity;
 
 namespace Laser_Operation_Management_Asp.net_core.Controllers
 {
@@ -77,11 +78,12 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
             var user = db.tbl_Users.FirstOrDefault();
             if (user == null)
             {
+                var hash = new PasswordHasher<User>().HashPassword(null, pass.Trim());
                 db.tbl_Users.Add(new User()
                 {
                     firstName = firstName,
                     lastName= lastName,
-                    pass = pass.Trim(),
+                    pass = hash,
                     noeSenf = noeMarkaz,
                     nameKasboKar = name,
                     userName = userName1.Trim(),
@@ -107,8 +109,8 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
 
                 db.SaveChanges();
                 var response = HttpContext.Response;
-                response.Cookies.Append("pass", pass, new CookieOptions { Expires = DateTimeOffset.Now.AddDays(29) });
-                response.Cookies.Append("username", userName1, new CookieOptions { Expires = DateTimeOffset.Now.AddDays(29) });
+                response.Cookies.Append("pass", hash, new CookieOptions { Expires = DateTimeOffset.Now.AddDays(29), HttpOnly = true, Secure = Request.IsHttps });
+                response.Cookies.Append("username", userName1, new CookieOptions { Expires = DateTimeOffset.Now.AddDays(29), HttpOnly = true, Secure = Request.IsHttps });
                 return Json(new { success = true, message = "اطلاعات ثبت شد" });
             }
             else

@@ -13,7 +13,7 @@ namespace Laser_Operation_Management_Asp.net_core.Class
             db = _db;
         }
 
-        // True when the "username" and "pass" cookies that Login sets match a user.
+        // True when the "username" and "pass" cookies that Login sets match a user; "pass" holds the stored password hash.
         public async Task<bool> IsAdminOkAsync()
         {
             var cookies = _httpContextAccessor.HttpContext.Request.Cookies;
