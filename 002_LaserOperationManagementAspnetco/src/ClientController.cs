@@ -83,7 +83,6 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
         public async Task<IActionResult> Add_MorajeeKonnde(client model)
         {
 
-            string status = "";
             if (!await _Admin_Acsess.IsAdminOkAsync())
             {
                 return Redirect("/admin/login");

@@ -54,11 +54,9 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
         [HttpPost]
         public JsonResult check()
         {
-            bool A = db.tbl_Device.Where(x => x.isShow == true).Any();
-            if (A)
+            if (db.tbl_Device.Where(x => x.isShow == true).Any())
             {
-                bool B = db.tbl_brand.Where(x => x.isShow == true).Any();
-                if (B)
+                if (db.tbl_brand.Where(x => x.isShow == true).Any())
                 {
                     return Json(new { success = true });
                 }
@@ -109,7 +107,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
                 TempData["clientName"] = add.fullName;
                 TempData["phoneNumber"] = add.phoneNumber;
 
-                int countpaziresh = db.tbl_Paziresh.Where(x => x.displayToshow == true && x.clientId_Fk == Guid.Parse(add.Id.ToString())).Count();
+                int countpaziresh = db.tbl_Paziresh.Where(x => x.displayToshow == true && x.clientId_Fk == add.Id).Count();
                 if (countpaziresh > 0)
                 {
                     TempData["message1"] = $"این مشتری تاکنون {countpaziresh} بار مراجعه کرده است";
@@ -129,7 +127,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
                 TempData["clientName"] = qGetPhoneNumber.fullName;
                 TempData["phoneNumber"] = qGetPhoneNumber.phoneNumber;
 
-                int countpaziresh = db.tbl_Paziresh.Where(x => x.displayToshow == true && x.clientId_Fk == Guid.Parse(qGetPhoneNumber.Id.ToString())).Count();
+                int countpaziresh = db.tbl_Paziresh.Where(x => x.displayToshow == true && x.clientId_Fk == qGetPhoneNumber.Id).Count();
                 if (countpaziresh > 0)
                 {
                     TempData["message1"] = $"این مشتری تاکنون {countpaziresh} بار مراجعه کرده است";
@@ -177,15 +175,11 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
                 return Redirect("/admin/login");
             }
 
-            string code = "";
+            string code = RandomNumberGenerator.GetInt32(10000, 99999).ToString();
 
-            code = RandomNumberGenerator.GetInt32(10000, 99999).ToString();
-
-            bool U = db.tbl_Paziresh.Any(x => x.codeRahgiri == code);
-            while (U)
+            while (db.tbl_Paziresh.Any(x => x.codeRahgiri == code))
             {
                 code = RandomNumberGenerator.GetInt32(10000, 99999).ToString();
-                U = db.tbl_Paziresh.Any(x => x.codeRahgiri == code);
             }
 
             var add = new Paziresh()
@@ -249,7 +243,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
 
                     var payload = new
                     {
-                        recipients = recipients.ToArray(),
+                        recipients = recipients,
                         sender = "+983000505",
                         message = chapari
                     };
@@ -276,7 +270,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
 
 
 
-            return await Task.FromResult(Json(new { success = true, message = "پذیرش ثبت شد." }));
+            return Json(new { success = true, message = "پذیرش ثبت شد." });
 
 
 
@@ -506,7 +500,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
 
             if (model1.vaziat == "نوبت بررسی" || model1.vaziat == oldVaziat)
             {
-                return await Task.FromResult(Json(new { success = true, message = "ویرایش ثبت شد." }));
+                return Json(new { success = true, message = "ویرایش ثبت شد." });
             }
 
 
@@ -559,7 +553,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
                     }
                     else
                     {
-                        string VaziatAsli = "'" + (string)model1.vaziat + "'";
+                        string VaziatAsli = "'" + model1.vaziat + "'";
 
                         chapari = $"{Getclient.fullName} عزیز\n" +
                             $"{GetDevice.DeviceName} شما در وضعیت {VaziatAsli} قرار گرفت \n" +
@@ -579,7 +573,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
 
                     var payload = new
                     {
-                        recipients = recipients.ToArray(),
+                        recipients = recipients,
                         sender = "+983000505",
                         message = chapari
                     };
@@ -607,7 +601,7 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
 
 
 
-            return await Task.FromResult(Json(new { success = true, message = "ویرایش ثبت شد." }));
+            return Json(new { success = true, message = "ویرایش ثبت شد." });
 
 
 
