@@ -38,14 +38,14 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
 		[AllowAnonymous]
 		public async Task<IActionResult> Login(string userName, string pass)
 		{
-			var list = db.tbl_Users.FirstOrDefault(x => x.userName == userName.Trim());
-			if (list != null && new PasswordHasher<Models.User>().VerifyHashedPassword(list, list.pass, pass.Trim()) != PasswordVerificationResult.Failed)
+			var user = db.tbl_Users.FirstOrDefault(x => x.userName == userName.Trim());
+			if (user != null && new PasswordHasher<Models.User>().VerifyHashedPassword(user, user.pass, pass.Trim()) != PasswordVerificationResult.Failed)
 			{
 				var option = new CookieOptions();
 				option.Expires = DateTime.Now.AddDays(29d);
 				option.HttpOnly = true;
 				option.Secure = Request.IsHttps;
-				Response.Cookies.Append(key: "pass", list.pass, option);
+				Response.Cookies.Append(key: "pass", user.pass, option);
 				Response.Cookies.Append(key: "username", userName, option);
 				return Json(new { success = true, message = "وارد شدید" });
 			}

@@ -47,9 +47,9 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
                 var tbl_brand = db.tbl_brand.Where(x => x.isShow == true).Include(s => s.tbl_Device).ToList();
                 
 
-                var filterOptionServices = db.tbl_Device.Where(x => x.IsActive == true && x.isShow == true).ToList();
+                var deviceOptions = db.tbl_Device.Where(x => x.IsActive == true && x.isShow == true).ToList();
              
-                ViewBag.servList = filterOptionServices;
+                ViewBag.servList = deviceOptions;
                 return View(tbl_brand);
             }
             catch
@@ -90,10 +90,10 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
                 return Redirect("/admin/login");
             }
 
-            var s = db.tbl_brand.FirstOrDefault(x => x.Id == SubServicesid);
-            if (s != null)
+            var brand = db.tbl_brand.FirstOrDefault(x => x.Id == SubServicesid);
+            if (brand != null)
             {
-                s.isShow = false;
+                brand.isShow = false;
                 db.SaveChanges();
                 return RedirectToAction("Index");
             }
@@ -107,9 +107,9 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
                 return Redirect("/admin/login");
             }
 
-            var services = db.tbl_brand.FirstOrDefault(x => x.Id == id);
+            var brand = db.tbl_brand.FirstOrDefault(x => x.Id == id);
 
-            return PartialView("_EditSubServicesPartial", services);
+            return PartialView("_EditSubServicesPartial", brand);
         }
 
         [HttpPost]
@@ -119,10 +119,10 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
             {
                 return Json(new { success = false, message = "دسترسی نامعتبر" });
             }
-            var services = db.tbl_brand.FirstOrDefault(x => x.Id == sub_Services.Id);
-            services.brandName = sub_Services.brandName.Trim();
+            var brand = db.tbl_brand.FirstOrDefault(x => x.Id == sub_Services.Id);
+            brand.brandName = sub_Services.brandName.Trim();
 
-            services.IsActive = sub_Services.IsActive;
+            brand.IsActive = sub_Services.IsActive;
             db.SaveChanges();
             return Json(new { success = true, message = "ویرایش ثبت شد" });
 

@@ -37,11 +37,11 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
 
 
 
-            var services = db.tbl_client.Where(x => x.isShow == true).OrderByDescending(x => x.CreatedAt).ToList();
+            var clients = db.tbl_client.Where(x => x.isShow == true).OrderByDescending(x => x.CreatedAt).ToList();
 
 
 
-            return View(services);
+            return View(clients);
         }
 
         [HttpPost]
@@ -53,12 +53,12 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
             }
 
 
-            var user = db.tbl_client.FirstOrDefault(x => x.Id == Servicesid);
-            if (user != null)
+            var client = db.tbl_client.FirstOrDefault(x => x.Id == Servicesid);
+            if (client != null)
             {
 
 
-                user.isShow = false;
+                client.isShow = false;
                 db.SaveChanges();
                 return RedirectToAction("list");
             }

@@ -33,11 +33,11 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
 
 
 
-            var services = db.tbl_Device.Where(x => x.isShow == true).ToList();
+            var devices = db.tbl_Device.Where(x => x.isShow == true).ToList();
 
 
 
-            return View(services);
+            return View(devices);
         }
 
         [HttpPost]
@@ -74,10 +74,10 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
                 return Redirect("/admin/login");
             }
 
-            var s = db.tbl_Device.FirstOrDefault(x => x.Id == Servicesid);
-            if (s != null)
+            var device = db.tbl_Device.FirstOrDefault(x => x.Id == Servicesid);
+            if (device != null)
             {
-                s.isShow = false;
+                device.isShow = false;
                 db.SaveChanges();
                 return RedirectToAction("list");
             }
@@ -90,9 +90,9 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
             {
                 return Redirect("/admin/login");
             }
-            var services = db.tbl_Device.FirstOrDefault(x => x.Id == id);
+            var device = db.tbl_Device.FirstOrDefault(x => x.Id == id);
 
-            return PartialView("_DetailsServicesPartial", services);
+            return PartialView("_DetailsServicesPartial", device);
         }
         public async Task<IActionResult> Editdevice(Guid id)
         {
@@ -101,9 +101,9 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
                 return Redirect("/admin/login");
             }
 
-            var services = db.tbl_Device.FirstOrDefault(x => x.Id == id);
+            var device = db.tbl_Device.FirstOrDefault(x => x.Id == id);
 
-            return PartialView("_EditServicesPartial", services);
+            return PartialView("_EditServicesPartial", device);
         }
 
         [HttpPost]

@@ -154,8 +154,8 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
             }
 
             //بجای سرویسها دستگاهها قرار داده شد
-            var qServList = db.tbl_Device.Where(x => x.IsActive == true).Where(x => x.isShow == true).ToList();
-            ViewBag.ServList = qServList;
+            var qDeviceList = db.tbl_Device.Where(x => x.IsActive == true).Where(x => x.isShow == true).ToList();
+            ViewBag.ServList = qDeviceList;
 
             return View();
         }
@@ -279,8 +279,8 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
 
         public JsonResult GetSubServices(Guid mainServiceId)
         {
-            var SubServices = db.tbl_brand.Where(x => x.isShow == true).Where(x => x.deviceId_Fk == mainServiceId).Where(s => s.IsActive == true).ToList();
-            return Json(SubServices);
+            var brands = db.tbl_brand.Where(x => x.isShow == true).Where(x => x.deviceId_Fk == mainServiceId).Where(s => s.IsActive == true).ToList();
+            return Json(brands);
         }
 
         [HttpGet]
@@ -415,12 +415,12 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
                 return Redirect("/admin/login");
             }
 
-            var qGetDesc = db.tbl_Paziresh.Where(x => x.Id == SubServicesid).Where(x => x.displayToshow == true).FirstOrDefault();
+            var qGetPaziresh = db.tbl_Paziresh.Where(x => x.Id == SubServicesid).Where(x => x.displayToshow == true).FirstOrDefault();
             var qGetHazine = db.tbl_Hazine.Where(x => x.PazireshId_fk == SubServicesid).FirstOrDefault();
-            if (qGetDesc != null)
+            if (qGetPaziresh != null)
             {
 
-                qGetDesc.displayToshow = false;
+                qGetPaziresh.displayToshow = false;
                 if (qGetHazine != null)
                 {
                     qGetHazine.displayToShow = false;
@@ -451,8 +451,8 @@ namespace Laser_Operation_Management_Asp.net_core.Controllers
 
 
             //بجای سرویسها دستگاهها قرار داده شد
-            var qServList = db.tbl_Device.Where(x => x.IsActive == true).Where(x => x.isShow == true).ToList();
-            ViewBag.ServList = qServList;
+            var qDeviceList = db.tbl_Device.Where(x => x.IsActive == true).Where(x => x.isShow == true).ToList();
+            ViewBag.ServList = qDeviceList;
 
             return View(qGetPaziresh);
 
